@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace DemoWinApp.Extensions
+{
+    static public class NotificationExtension
+    {
+        static public void ShowAlert(string msg)
+        {
+            
+
+        }
+    }
+}

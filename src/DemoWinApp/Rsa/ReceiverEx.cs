@@ -1,0 +1,55 @@
+using DemoWinApp.Extensions;
+using System.Text;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+
+namespace DemoWinApp.Rsa
+{
+    /// <summary>
+    /// The certificate is loaded once in the constructor through LoadCertificate with no serial.
+    /// </summary>
+    class ReceiverEx
+    {
+        X509Certificate2 cert_public;
+        public ReceiverEx()
+        {
+            cert_public = CertificateExtensions.LoadCertificate();
+        }
+
+        // Verify the signature of a file.
+        public bool VerifyHash(RSAParameters rsaPubParam, byte[] signedData, byte[] signature)
+        {
+
+            // The key is taken as RSACryptoServiceProvider first, then as RSACng. A key of any
+            // other type leaves rsaAlg null.
+            RSA rsaAlg = (RSA)(cert_public.GetRSAPrivateKey() as RSACryptoServiceProvider)
+                          ?? cert_public.GetRSAPrivateKey() as RSACng;
+            // ImportParameters replaces the certificate's key in this object, so verification
+            // checks against rsaPubParam.
+            rsaAlg.ImportParameters(rsaPubParam);
+
+            // Calculate a hash of the signed data.
+            byte[] rgbHash = new SHA1Managed().ComputeHash(signedData);
+            // Verify the signature.
+            return rsaAlg.VerifyHash(
+                signedData,
+                signature,
+                HashAlgorithmName.SHA256,
+                RSASignaturePadding.Pkcs1
+            );
+
+        }
+
+        public string DecryptData(byte[] encrypted)
+        {
+            var cert = CertificateExtensions.LoadCertificate();
+            ASCIIEncoding ByteConverter = new ASCIIEncoding();
+            RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
+
+            // false selects PKCS#1 v1.5 padding. The result is decoded as ASCII, so bytes above
+            // 0x7F come back as '?'.
+            byte[] decrypt = ((RSACryptoServiceProvider)cert.PrivateKey).Decrypt(encrypted, false);
+            return (ByteConverter.GetString(decrypt));
+        }
+    }
+}
