@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Forms;
 
 namespace DemoWinApp.Extensions
 {
@@ -6,8 +7,7 @@ namespace DemoWinApp.Extensions
     {
         static public void ShowAlert(string msg)
         {
-            
-
+            MessageBox.Show(msg);
         }
     }
 }

@@ -6,14 +6,14 @@ using System.Security.Cryptography.X509Certificates;
 namespace DemoWinApp.Rsa
 {
     /// <summary>
-    /// The certificate is loaded once in the constructor through LoadCertificate with no serial.
+    /// The certificate is loaded once in the constructor through LoadCertificate by its serial.
     /// </summary>
     class ReceiverEx
     {
         X509Certificate2 cert_public;
-        public ReceiverEx()
+        public ReceiverEx(string serial="")
         {
-            cert_public = CertificateExtensions.LoadCertificate();
+            cert_public = CertificateExtensions.LoadCertificate(serial);
         }
 
         // Verify the signature of a file.
@@ -42,7 +42,7 @@ namespace DemoWinApp.Rsa
 
         public string DecryptData(byte[] encrypted)
         {
-            var cert = CertificateExtensions.LoadCertificate();
+            var cert = cert_public;
             ASCIIEncoding ByteConverter = new ASCIIEncoding();
             RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -69,6 +70,22 @@ namespace DemoWinApp.Utisl
                 return "";
             }
             return target.Substring(0, posB);
+        }
+
+        /// <summary>
+        /// Name to value for each comma-separated part of a distinguished name, split at its first
+        /// "=". For example, "CN=A, C=VN" gives {CN: "A", C: "VN"}.
+        /// </summary>
+        public static Dictionary<string, string> StringToDiction(this string value)
+        {
+            var result = new Dictionary<string, string>();
+            foreach (string part in value.Split(','))
+            {
+                int posEqual = part.IndexOf('=');
+                if (posEqual == -1) continue;
+                result[part.Substring(0, posEqual).Trim()] = part.Substring(posEqual + 1).Trim();
+            }
+            return result;
         }
     }
 
