@@ -47,10 +47,10 @@ namespace GartaLia
                     // Reset releases the certificate's resources once its item is built.
                     cert.Reset();
                 }
-                catch (CryptographicException)
+                catch (Exception ex) when (ex is CryptographicException || ex is NotSupportedException)
                 {
-                    // The failing certificate is skipped. output.message keeps only the latest
-                    // such message.
+                    // The failing certificate, or one whose key is not RSA, is skipped.
+                    // output.message keeps only the latest such message.
                     string message = "Information could not be written out for this certificate.";
                     output.message = message;
                     Console.WriteLine(message);
@@ -80,7 +80,7 @@ namespace GartaLia
         public static CertItem parseCertObject(X509Certificate2 cert)
         {
             CertItem item = new CertItem();
-            item.name = Parse(cert.Subject, "CN").FirstOrDefault();
+            item.name = Parse(cert.Subject, "CN")?.FirstOrDefault();
             // true selects the issuer's name rather than the subject's.
             item.issuer = cert.GetNameInfo(X509NameType.SimpleName, true);
             item.thumbprint = cert.Thumbprint;

@@ -1,10 +1,12 @@
 using DemoWinApp.Extensions;
+using DemoWinApp.Rsa;
 using DemoWinApp.Utisl;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
 using Xunit;
 
 namespace Security.Tests
@@ -25,6 +27,8 @@ namespace Security.Tests
             JObject response = Handle("LoadUsb", null, "1.1.0");
 
             Assert.Equal(0, (int)response["StatusCode"]);
+            // Only the certificates with a private key are listed, the one without CN too.
+            Assert.Equal(new[] { "5EC0A11D", "5EC0A14D" }, response["Data"].Select(cert => (string)cert["Serial"]).OrderBy(s => s));
             JToken item = response["Data"].Single(cert => (string)cert["Serial"] == Serial);
             Assert.Equal("CONG TY A", (string)item["Name"]);
             Assert.Equal("0101234567", (string)item["Uid"]);
@@ -53,16 +57,33 @@ namespace Security.Tests
 
             Assert.True(Verify("hợp đồng"));
             Assert.False(Verify("hop dong"));
+
+            // A SHA-256 signature over plain data verifies against that data.
+            var rsa = new RSACryptoServiceProvider(2048);
+            byte[] plain = Encoding.UTF8.GetBytes("hợp đồng");
+            Assert.True(new ReceiverEx(Serial).VerifyHash(rsa.ExportParameters(false), plain,
+                rsa.SignData(plain, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)));
+        }
+
+        [Fact]
+        public void ConvertFromCspOpensTheSameContainer()
+        {
+            var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = "Security.Tests", KeyNumber = 2 });
+            byte[] modulus = key.ExportParameters(false).Modulus;
+
+            RSA opened = new RsaEncryptEx(Serial).ConvertFromCSP(key);
+
+            Assert.Equal(modulus, opened.ExportParameters(false).Modulus);
         }
 
         [Fact]
         public void EncryptedDataDecryptsToTheText()
         {
-            JToken encrypted = Handle("EncryptData", new { Value = "secret text", Serial })["Data"];
+            JToken encrypted = Handle("EncryptData", new { Value = "bí mật", Serial })["Data"];
 
             JObject decrypted = Handle("DecryptData", new { Value = (string)encrypted["encryptValue"], Serial });
 
-            Assert.Equal("secret text", (string)decrypted["Data"]);
+            Assert.Equal("bí mật", (string)decrypted["Data"]);
         }
 
         [Fact]

@@ -1,13 +1,14 @@
 using GartaLia;
 using Newtonsoft.Json.Linq;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Security.Tests
 {
     public class GartaLiaTests
     {
-        // Runs GartaLia's Main and reads the JSON that it prints.
+        // Runs GartaLia's Main and reads the JSON that it prints last.
         static JObject Run(params string[] args)
         {
             var output = new StringWriter();
@@ -21,7 +22,7 @@ namespace Security.Tests
             {
                 System.Console.SetOut(console);
             }
-            return JObject.Parse(output.ToString());
+            return JObject.Parse(output.ToString().Trim().Split('\n').Last());
         }
 
         [Fact]
@@ -31,8 +32,10 @@ namespace Security.Tests
 
             Assert.Equal("success", (string)output["status"]);
             Assert.Equal("getList", (string)output["action"]);
-            JToken item = Assert.Single(output["certs"]);
-            Assert.Equal("5EC0A11D", (string)item["serial"]);
+            // The certificate without CN is listed with no name; the elliptic-curve one is skipped.
+            Assert.Equal(new[] { "5EC0A11D", "5EC0A14D" }, output["certs"].Select(cert => (string)cert["serial"]).OrderBy(s => s));
+            Assert.Null((string)output["certs"].Single(cert => (string)cert["serial"] == "5EC0A14D")["name"]);
+            JToken item = output["certs"].Single(cert => (string)cert["serial"] == "5EC0A11D");
             Assert.Equal("CONG TY A", (string)item["name"]);
             Assert.Equal("CONG TY A", (string)item["issuer"]);
             Assert.Equal("HÀ NỘI", (string)item["subjectorigin"]["S"]);

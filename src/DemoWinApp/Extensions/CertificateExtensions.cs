@@ -13,8 +13,8 @@ namespace DemoWinApp.Extensions
 
         const string VERSION = "1.2.1";
         /// <summary>
-        /// Keeps certificates from two key-usage searches whose private key opens without throwing
-        /// and that have no friendly name.
+        /// Keeps certificates from two key-usage searches that have a private key which opens
+        /// without throwing, and no friendly name.
         /// </summary>
         public static List<X509Certificate2> Filter(X509Certificate2Collection collection)
         {
@@ -49,6 +49,8 @@ namespace DemoWinApp.Extensions
                 {
                     continue;
                 }
+                if (privateKey == null)
+                    continue;
 
                 var extKeyUsages = new List<Oid>();
                 foreach (X509Extension ext in item.Extensions)
@@ -99,20 +101,20 @@ namespace DemoWinApp.Extensions
             foreach (var cert in myCollection)
             {
                 Dictionary<string, string> subjectOrigin, issuerOrigin;
-                // A subject or issuer without CN makes the ["CN"] indexer throw
-                // KeyNotFoundException, which aborts the whole list.
+                // A subject or issuer without CN leaves Name or Issuer null.
                 subjectOrigin = cert.Subject.StringToDiction();
                 issuerOrigin = cert.Issuer.StringToDiction();
 
-                var name = subjectOrigin["CN"];
+                subjectOrigin.TryGetValue("CN", out string name);
+                issuerOrigin.TryGetValue("CN", out string issuer);
 
                 // Uid is the text after "MST:" up to the next comma, or empty if either marker is
                 // missing.
                 CertificateResModel tokenModel = new CertificateResModel
                 {
-                    Name = subjectOrigin["CN"],
+                    Name = name,
                     Uid = cert.Subject.BetweenNear("MST:", ","),
-                    Issuer = issuerOrigin["CN"],
+                    Issuer = issuer,
                     Thumbprint = cert.Thumbprint,
                     Serial = cert.SerialNumber,
                     NotAfter = cert.NotAfter,

@@ -39,9 +39,10 @@ namespace DemoWinApp.Extensions
                 case "VerifyHash":
                     RSACryptoServiceProvider publicKey = new RSACryptoServiceProvider();
                     publicKey.FromXmlString(data.PublicKey);
-                    // HashAndSign signs the SHA-256 of the SHA-256 of Value.
+                    // HashAndSign signs the SHA-256 of the SHA-256 of Value; VerifyHash takes the
+                    // first hash and computes the second.
                     SHA256Managed sha256 = new SHA256Managed();
-                    byte[] hash = sha256.ComputeHash(sha256.ComputeHash(Encoding.UTF8.GetBytes(data.Value)));
+                    byte[] hash = sha256.ComputeHash(Encoding.UTF8.GetBytes(data.Value));
                     baseResponse.Data = new ReceiverEx(data.Serial).VerifyHash(publicKey.ExportParameters(false),
                         hash, Convert.FromBase64String(data.Signature));
                     break;

@@ -29,10 +29,10 @@ namespace DemoWinApp.Rsa
             rsaAlg.ImportParameters(rsaPubParam);
 
             // Calculate a hash of the signed data.
-            byte[] rgbHash = new SHA1Managed().ComputeHash(signedData);
+            byte[] rgbHash = new SHA256Managed().ComputeHash(signedData);
             // Verify the signature.
             return rsaAlg.VerifyHash(
-                signedData,
+                rgbHash,
                 signature,
                 HashAlgorithmName.SHA256,
                 RSASignaturePadding.Pkcs1
@@ -43,12 +43,11 @@ namespace DemoWinApp.Rsa
         public string DecryptData(byte[] encrypted)
         {
             var cert = cert_public;
-            ASCIIEncoding ByteConverter = new ASCIIEncoding();
+            UTF8Encoding ByteConverter = new UTF8Encoding();
             RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
 
-            // false selects PKCS#1 v1.5 padding. The result is decoded as ASCII, so bytes above
-            // 0x7F come back as '?'.
-            byte[] decrypt = ((RSACryptoServiceProvider)cert.PrivateKey).Decrypt(encrypted, false);
+            // PKCS#1 v1.5 padding, as EncryptData uses; the result is decoded as UTF-8.
+            byte[] decrypt = cert.GetRSAPrivateKey().Decrypt(encrypted, RSAEncryptionPadding.Pkcs1);
             return (ByteConverter.GetString(decrypt));
         }
     }

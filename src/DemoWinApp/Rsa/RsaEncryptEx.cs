@@ -55,7 +55,7 @@ namespace DemoWinApp.Rsa
             // KeyNumber 2 equals KeyNumber.Signature, the container's signature key pair.
             cspParams.KeyNumber = 2; // Exchange
             // NoPrompt stops the provider from showing any user interface, such as a PIN dialog.
-            cspParams.Flags = CspProviderFlags.UseDefaultKeyContainer | CspProviderFlags.NoPrompt;
+            cspParams.Flags = CspProviderFlags.NoPrompt;
 
             return new RSACryptoServiceProvider(cspParams);
 
