@@ -28,6 +28,7 @@ namespace GartaLia
             if (envDemo)
             {
                 certItems.Add(getCertDemo());
+                store.Close();
                 return certItems;
             }
 

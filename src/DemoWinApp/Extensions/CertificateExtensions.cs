@@ -153,6 +153,7 @@ namespace DemoWinApp.Extensions
             Store.Open(OpenFlags.MaxAllowed | OpenFlags.OpenExistingOnly);
 
             var myCollection = Filter(Store.Certificates);
+            Store.Close();
 
             List<CertificateResModel> Cert = new List<CertificateResModel>();
             foreach (var cert in myCollection)
