@@ -68,7 +68,7 @@ namespace Security.Tests
         [Fact]
         public void ConvertFromCspOpensTheSameContainer()
         {
-            var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = "Security.Tests", KeyNumber = 2 });
+            var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = "Security.Tests", KeyNumber = (int)KeyNumber.Signature });
             byte[] modulus = key.ExportParameters(false).Modulus;
 
             RSA opened = new RsaEncryptEx(Serial).ConvertFromCSP(key);

@@ -52,8 +52,7 @@ namespace DemoWinApp.Rsa
             rsaCsp.CspKeyContainerInfo.ProviderName,
             rsaCsp.CspKeyContainerInfo.KeyContainerName
             );
-            // KeyNumber 2 equals KeyNumber.Signature, the container's signature key pair.
-            cspParams.KeyNumber = 2; // Exchange
+            cspParams.KeyNumber = (int)KeyNumber.Signature;
             // NoPrompt stops the provider from showing any user interface, such as a PIN dialog.
             cspParams.Flags = CspProviderFlags.NoPrompt;
 
