@@ -36,7 +36,6 @@ namespace GartaLia
             {
                 try
                 {
-                    byte[] rawData = cert.RawData;
                     // "OID" appears when Windows writes a subject attribute by dotted OID, as in
                     // the demo subject's "OID.0.9.2342..." entry.
                     if (cert.Subject.Contains("localhost") || !cert.Subject.Contains("OID"))

@@ -146,8 +146,6 @@ namespace DemoWinApp.Extensions
         /// <returns>the matching certificate, or an empty certificate if none matches</returns>
         public static X509Certificate2 LoadCertificate(string serial="")
         {
-            BaseResponse baseResponse = new BaseResponse();
-
             X509Store Store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 
             Store.Open(OpenFlags.MaxAllowed | OpenFlags.OpenExistingOnly);
@@ -155,7 +153,6 @@ namespace DemoWinApp.Extensions
             var myCollection = Filter(Store.Certificates);
             Store.Close();
 
-            List<CertificateResModel> Cert = new List<CertificateResModel>();
             foreach (var cert in myCollection)
             {
                 // Exact, case-sensitive comparison with the SerialNumber hex string.

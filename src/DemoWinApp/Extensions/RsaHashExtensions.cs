@@ -33,8 +33,7 @@ namespace DemoWinApp.Extensions
 
             //Retrieve public key parameters
             var reader = new StringReader(str);
-            var deserializeObj = xs.Deserialize(reader);
-            var parameters1 = (RSAParameters)deserializeObj;
+            var parameters1 = (RSAParameters)xs.Deserialize(reader);
 
             //Initialize and set parameters using public key parameters
             var publicRsa = new RSACryptoServiceProvider();

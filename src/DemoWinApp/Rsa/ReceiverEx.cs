@@ -42,12 +42,10 @@ namespace DemoWinApp.Rsa
 
         public string DecryptData(byte[] encrypted)
         {
-            var cert = cert_public;
             UTF8Encoding ByteConverter = new UTF8Encoding();
-            RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
 
             // PKCS#1 v1.5 padding, as EncryptData uses; the result is decoded as UTF-8.
-            byte[] decrypt = cert.GetRSAPrivateKey().Decrypt(encrypted, RSAEncryptionPadding.Pkcs1);
+            byte[] decrypt = cert_public.GetRSAPrivateKey().Decrypt(encrypted, RSAEncryptionPadding.Pkcs1);
             return (ByteConverter.GetString(decrypt));
         }
     }

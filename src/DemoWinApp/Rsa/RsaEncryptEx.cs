@@ -83,7 +83,7 @@ namespace DemoWinApp.Rsa
                 {
                     PublicKey = str,
                     encryptValue = rsaAlg.Encrypt(toEncrypt, RSAEncryptionPadding.Pkcs1)
-                };;
+                };
             }
 
             
