@@ -28,8 +28,8 @@ namespace DemoWinApp.Extensions
                     RsaEncryptEx signer = new RsaEncryptEx(data.Serial);
                     baseResponse.Data = new CertificateSignedModel
                     {
-                        ValueCert = Convert.ToBase64String(signer.cert_public.RawData),
-                        PublicKey = signer.cert_public.PublicKey.Key.ToXmlString(false),
+                        ValueCert = Convert.ToBase64String(signer.certificate.RawData),
+                        PublicKey = signer.certificate.PublicKey.Key.ToXmlString(false),
                         Signature = Convert.ToBase64String(signer.HashAndSign(Encoding.UTF8.GetBytes(data.Value)))
                     };
                     break;

@@ -10,10 +10,10 @@ namespace DemoWinApp.Rsa
     /// </summary>
     class ReceiverEx
     {
-        X509Certificate2 cert_public;
+        X509Certificate2 certificate;
         public ReceiverEx(string serial="")
         {
-            cert_public = CertificateExtensions.LoadCertificate(serial);
+            certificate = CertificateExtensions.LoadCertificate(serial);
         }
 
         // Verify the signature of a file.
@@ -22,8 +22,8 @@ namespace DemoWinApp.Rsa
 
             // The key is taken as RSACryptoServiceProvider first, then as RSACng. A key of any
             // other type leaves rsaAlg null.
-            RSA rsaAlg = (RSA)(cert_public.GetRSAPrivateKey() as RSACryptoServiceProvider)
-                          ?? cert_public.GetRSAPrivateKey() as RSACng;
+            RSA rsaAlg = (RSA)(certificate.GetRSAPrivateKey() as RSACryptoServiceProvider)
+                          ?? certificate.GetRSAPrivateKey() as RSACng;
             // ImportParameters replaces the certificate's key in this object, so verification
             // checks against rsaPubParam.
             rsaAlg.ImportParameters(rsaPubParam);
@@ -45,7 +45,7 @@ namespace DemoWinApp.Rsa
             UTF8Encoding ByteConverter = new UTF8Encoding();
 
             // PKCS#1 v1.5 padding, as EncryptData uses; the result is decoded as UTF-8.
-            byte[] decrypt = cert_public.GetRSAPrivateKey().Decrypt(encrypted, RSAEncryptionPadding.Pkcs1);
+            byte[] decrypt = certificate.GetRSAPrivateKey().Decrypt(encrypted, RSAEncryptionPadding.Pkcs1);
             return (ByteConverter.GetString(decrypt));
         }
     }

@@ -14,21 +14,21 @@ namespace DemoWinApp.Rsa
     /// </summary>
     class RsaEncryptEx
     {
-        public X509Certificate2 cert_public;
+        public X509Certificate2 certificate;
         public RsaEncryptEx(string serial="")
         {
-            cert_public = CertificateExtensions.LoadCertificate(serial);
+            certificate = CertificateExtensions.LoadCertificate(serial);
         }
         public X509Certificate2 Get()
         {
-            return cert_public;
+            return certificate;
         }
 
         public byte[] HashAndSign(byte[] encrypted)
         {
             // Same key lookup as ReceiverEx: RSACryptoServiceProvider first, then RSACng.
-            RSA rsaAlg = (RSA)(cert_public.GetRSAPrivateKey() as RSACryptoServiceProvider)
-                          ?? cert_public.GetRSAPrivateKey() as RSACng;
+            RSA rsaAlg = (RSA)(certificate.GetRSAPrivateKey() as RSACryptoServiceProvider)
+                          ?? certificate.GetRSAPrivateKey() as RSACng;
             byte[] hashBytes = new SHA256Managed().ComputeHash(encrypted);
 
 
@@ -64,8 +64,8 @@ namespace DemoWinApp.Rsa
 
         public ModelResponseEncrypt EncryptData(byte[] toEncrypt)
         {
-            RSA rsaAlg = (RSA)(cert_public.GetRSAPrivateKey() as RSACryptoServiceProvider)
-                          ?? cert_public.GetRSAPrivateKey() as RSACng;
+            RSA rsaAlg = (RSA)(certificate.GetRSAPrivateKey() as RSACryptoServiceProvider)
+                          ?? certificate.GetRSAPrivateKey() as RSACng;
             /* Export the public key parameters of the certificate's key
             and encrypt the data with that key. */
             RSAParameters cspParams = rsaAlg.ExportParameters(false);
