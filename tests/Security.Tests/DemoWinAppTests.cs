@@ -96,7 +96,7 @@ namespace Security.Tests
         public void DistinguishedNameRules()
         {
             Assert.Equal(new Dictionary<string, string> { ["OID.1.2"] = "MST:01", ["CN"] = "A=B", ["C"] = "VN" },
-                "OID.1.2=MST:01, CN=A=B ,C=VN".StringToDiction());
+                "OID.1.2=MST:01, CN=A=B ,C=VN".StringToDictionary());
             Assert.Equal("01", "OID.1.2=MST:01, CN=A".BetweenNear("MST:", ","));
             Assert.Equal("", "CN=A, OID.1.2=MST:01".BetweenNear("MST:", ","));
             Assert.Equal("", "CN=A".BetweenNear("MST:", ","));

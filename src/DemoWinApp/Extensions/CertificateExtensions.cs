@@ -102,8 +102,8 @@ namespace DemoWinApp.Extensions
             {
                 Dictionary<string, string> subjectOrigin, issuerOrigin;
                 // A subject or issuer without CN leaves Name or Issuer null.
-                subjectOrigin = cert.Subject.StringToDiction();
-                issuerOrigin = cert.Issuer.StringToDiction();
+                subjectOrigin = cert.Subject.StringToDictionary();
+                issuerOrigin = cert.Issuer.StringToDictionary();
 
                 subjectOrigin.TryGetValue("CN", out string name);
                 issuerOrigin.TryGetValue("CN", out string issuer);

@@ -76,7 +76,7 @@ namespace DemoWinApp.Utisl
         /// Name to value for each comma-separated part of a distinguished name, split at its first
         /// "=". For example, "CN=A, C=VN" gives {CN: "A", C: "VN"}.
         /// </summary>
-        public static Dictionary<string, string> StringToDiction(this string value)
+        public static Dictionary<string, string> StringToDictionary(this string value)
         {
             var result = new Dictionary<string, string>();
             foreach (string part in value.Split(','))
