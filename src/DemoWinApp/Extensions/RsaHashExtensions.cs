@@ -12,13 +12,13 @@ namespace DemoWinApp.Extensions
         /// Round trip with a fresh 2048-bit key: the public half is passed through XML, used to
         /// encrypt, and the full pair decrypts.
         /// </summary>
-        public static void M2wHash(string text, string PublicKeyString)
+        public static void XmlPublicKeyRoundTrip(string text, string PublicKeyString)
         {
 
             var rsa = new RSACryptoServiceProvider(2048);
 
             //Export private/public key pair including public key parameters
-            var cspParams = rsa.ExportParameters(true);
+            var keyPairParams = rsa.ExportParameters(true);
 
             //Export public key parameters
             var parameters = rsa.ExportParameters(false);
@@ -47,7 +47,7 @@ namespace DemoWinApp.Extensions
 
             //Initialize and set parameters using private/public key parameters
             var privateRsa = new RSACryptoServiceProvider();
-            privateRsa.ImportParameters(cspParams);
+            privateRsa.ImportParameters(keyPairParams);
 
             //Decrypt using private key
             string str2 = Encoding.Unicode.GetString(privateRsa.Decrypt(bs, false));
