@@ -24,12 +24,12 @@ namespace DemoWinApp.Rsa
             return certificate;
         }
 
-        public byte[] HashAndSign(byte[] encrypted)
+        public byte[] HashAndSign(byte[] data)
         {
             // Same key lookup as ReceiverEx: RSACryptoServiceProvider first, then RSACng.
             RSA rsaAlg = (RSA)(certificate.GetRSAPrivateKey() as RSACryptoServiceProvider)
                           ?? certificate.GetRSAPrivateKey() as RSACng;
-            byte[] hashBytes = new SHA256Managed().ComputeHash(encrypted);
+            byte[] hashBytes = new SHA256Managed().ComputeHash(data);
 
 
             // SignData hashes its input with SHA-256 again, so the signature covers the SHA-256 of
@@ -68,14 +68,14 @@ namespace DemoWinApp.Rsa
                           ?? certificate.GetRSAPrivateKey() as RSACng;
             /* Export the public key parameters of the certificate's key
             and encrypt the data with that key. */
-            RSAParameters cspParams = rsaAlg.ExportParameters(false);
+            RSAParameters publicParams = rsaAlg.ExportParameters(false);
 
 
 
             using (StringWriter sww = new StringWriter())
             {
                 XmlSerializer xs = new XmlSerializer(typeof(RSAParameters));
-                xs.Serialize(sww, cspParams);
+                xs.Serialize(sww, publicParams);
                 string str = sww.ToString();
                 // PKCS#1 v1.5 limits the input to the key size in bytes minus 11. For example, a
                 // 2048-bit key allows 256 - 11 = 245 bytes.
